@@ -13,7 +13,6 @@ using Xamarin.Forms.Xaml;
 
 namespace MELDERIX
 {
-    [XamlFilePath("TrailMap.xaml")]
     public partial class TrailMap : ContentPage, BranchXamarinSDK.IBranchLinkShareInterface
     {
         

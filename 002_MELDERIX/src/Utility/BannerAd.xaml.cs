@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace MELDERIX.Utility
 {
-    [XamlFilePath("Utility/BannerAd.xaml")]
     public partial class BannerAd : Image
     {
         /// <summary>
