@@ -14,6 +14,8 @@ using Xamarin.Forms.GoogleMaps.Android;
 using Xamarin.Forms.Platform.Android;
 using Platform = Xamarin.Essentials.Platform;
 
+[assembly: ExportRenderer(typeof(MELDERIX.Utility.CustomLabel), typeof(MELDERIX.Droid.CustomLabelRenderer))]
+
 namespace MELDERIX.Droid
 {
     [Activity(Label = "ProvingGrounds", Icon = "@mipmap/appicon", Theme = "@style/MainTheme", MainLauncher = false, LaunchMode = Android.Content.PM.LaunchMode.SingleTask, ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
