@@ -15,8 +15,13 @@ namespace MELDERIX.Services
         /// <summary>
         /// %2C is the URL-encoded comma between latitude and longitude.
         /// </summary>
-        const string CurrentUri = "https://api.weather.gov/points/{0}%2C{1}/forecast/hourly";
-        const string ForecastUri = "https://api.weather.gov/points/{0}%2C{1}/forecast";
+        static string CurrentUri => WeatherUrl + "/points/{0}%2C{1}/forecast/hourly";
+        static string ForecastUri => WeatherUrl + "/points/{0}%2C{1}/forecast";
+
+        /// <summary>
+        /// The setting GOV_WEATHER_API_URL, read at each call, or else api.weather.gov.
+        /// </summary>
+        static string WeatherUrl => Environment.GetEnvironmentVariable("GOV_WEATHER_API_URL") ?? "https://api.weather.gov";
 
         public async Task<Models.GovHourly> GetCurrent()
         {

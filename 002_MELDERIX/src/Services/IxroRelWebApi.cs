@@ -12,10 +12,14 @@ namespace MELDERIX.Services
     /// </summary>
     public class IxroRelWebApi
     {
-        const string GetAppEventsURI = "http://api.trailpark.example:8080/api/GetAppEvents?parkName={0}";
-        const string GetPokerRunURI = "http://api.trailpark.example:8080/api/GetPokerRun?parkName={0}";
-        const string GetAdsURI = "http://api.trailpark.example:8080/api/GetAds?parkName={0}";
-        const string GetFoodURI = "http://api.trailpark.example:8080/api/GetFood?parkName={0}";
+        /// <summary>
+        /// The setting IXROREL_API_URL, read at each call, or else the park server's address.
+        /// </summary>
+        static string ApiUrl => Environment.GetEnvironmentVariable("IXROREL_API_URL") ?? "http://api.trailpark.example:8080";
+        static string GetAppEventsURI => ApiUrl + "/api/GetAppEvents?parkName={0}";
+        static string GetPokerRunURI => ApiUrl + "/api/GetPokerRun?parkName={0}";
+        static string GetAdsURI => ApiUrl + "/api/GetAds?parkName={0}";
+        static string GetFoodURI => ApiUrl + "/api/GetFood?parkName={0}";
 
         public async Task<Models.AppEvents> GetAppEvents()
         {
