@@ -12,7 +12,7 @@ namespace Xamarin.Forms.Platform.Android
 {
     /// <summary>
     /// Starts the loaded application with the activity, shows its main page, and sends appearing and
-    /// disappearing when the current tab changes. The screen lists the visible views of the current
+    /// disappearing when the current tab changes; a page shows its alerts once it is shown. The screen lists the visible views of the current
     /// page; buttons, switches and tappable images are numbered for Tap.
     /// </summary>
     public class FormsAppCompatActivity : Activity
@@ -31,6 +31,7 @@ namespace Xamarin.Forms.Platform.Android
                 {
                     shown?.SendDisappearing();
                     shown = tabs.CurrentPage;
+                    shown.IsPlatformEnabled = true;
                     shown.SendAppearing();
                 };
             }
@@ -51,8 +52,9 @@ namespace Xamarin.Forms.Platform.Android
             base.OnResume();
             if (shown == null)
             {
-                application.MainPage.SendAppearing();
                 shown = (application.MainPage as TabbedPage)?.CurrentPage ?? application.MainPage;
+                application.MainPage.IsPlatformEnabled = shown.IsPlatformEnabled = true;
+                application.MainPage.SendAppearing();
             }
         }
 
