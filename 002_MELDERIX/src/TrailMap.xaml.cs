@@ -124,9 +124,9 @@ namespace MELDERIX
             // but we were starting up this app, this could be the case
             DeepLinkReceived();
 
-            // true adds the five poker pins to the map; the toggle path passes false because the
-            // pins are already on it.
-            GetPokerRun(true);
+            // true adds the five poker pins to the map, only while they are not on it yet; the
+            // toggle path passes false because the pins are already on it.
+            GetPokerRun(!map.Pins.Contains(pinPoker1));
 
             myBanner.GetBannerImage();
 
