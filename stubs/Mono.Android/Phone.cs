@@ -141,6 +141,9 @@ namespace Android
             return permissions.ToDictionary(p => p, p => Granted.Contains(p) ? Permission.Granted : Permission.Denied);
         }
 
+        /// <summary>Whether the app may have the phone's location.</summary>
+        public bool MayLocate => Granted.Contains(Manifest.Permission.AccessCoarseLocation) || Granted.Contains(Manifest.Permission.AccessFineLocation);
+
         /// <summary>Whether the user has denied this permission before.</summary>
         public bool DeniedBefore(string permission) => deniedBefore.Contains(permission);
 

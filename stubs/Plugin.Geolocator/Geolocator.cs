@@ -1,6 +1,5 @@
 // Stand-in for Plugin.Geolocator: the position is the stand-in phone's location fix.
 using System;
-using System.Linq;
 using System.Threading.Tasks;
 using Android;
 using Plugin.Geolocator.Abstractions;
@@ -24,7 +23,7 @@ namespace Plugin.Geolocator
         public Task<Position> GetPositionAsync(TimeSpan? timeout = null)
         {
             var phone = Phone.Current;
-            if (!new[] { Manifest.Permission.AccessCoarseLocation, Manifest.Permission.AccessFineLocation }.Any(phone.Granted.Contains))
+            if (!phone.MayLocate)
             {
                 throw new UnauthorizedAccessException("location permission was not granted");
             }

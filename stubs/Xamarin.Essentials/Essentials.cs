@@ -1,7 +1,6 @@
 // Stand-in for Xamarin.Essentials, whose netstandard build only throws: the device is the stand-in
 // Android phone, and its location comes from the phone's fix.
 using System;
-using System.Linq;
 using System.Threading.Tasks;
 using Android;
 
@@ -52,7 +51,7 @@ namespace Xamarin.Essentials
         public static Task<Location> GetLastKnownLocationAsync()
         {
             var phone = Phone.Current;
-            if (!new[] { Manifest.Permission.AccessCoarseLocation, Manifest.Permission.AccessFineLocation }.Any(phone.Granted.Contains))
+            if (!phone.MayLocate)
             {
                 throw new PermissionException("LocationWhenInUse permission was not granted");
             }
