@@ -11,7 +11,7 @@ using Android.OS;
 
 namespace BranchXamarinSDK
 {
-    public enum ContentIndexMode { PUBLIC, PRIVATE }
+    public enum ContentIndexMode { PUBLIC }
 
     public class BranchContentMetadata
     {
