@@ -215,7 +215,7 @@ namespace Android.Support.V4.App
 {
     public static class ActivityCompat
     {
-        public static void RequestPermissions(Activity activity, string[] permissions, int requestCode) => Phone.Current.RequestPermissions(permissions);
+        public static void RequestPermissions(Activity activity, string[] permissions, int requestCode) => Phone.Current.Ask(permissions);
     }
 }
 

@@ -42,6 +42,7 @@ namespace Android
 
         public HashSet<string> Granted { get; } = new HashSet<string>();
         readonly HashSet<string> deniedBefore = new HashSet<string>();
+        bool asking;
         /// <summary>How the user answers permission prompts.</summary>
         public bool Allows { get; private set; } = true;
         /// <summary>The location fix, if the phone has one.</summary>
@@ -139,6 +140,23 @@ namespace Android
                 }
             }
             return permissions.ToDictionary(p => p, p => Granted.Contains(p) ? Permission.Granted : Permission.Denied);
+        }
+
+        /// <summary>An activity's request: the user answers it after the main thread's current work.
+        /// As on Android, one request is open at a time, and one made while another is open is dropped.</summary>
+        public void Ask(string[] permissions)
+        {
+            if (asking)
+            {
+                Console.WriteLine("permission request dropped: " + string.Join(", ", permissions));
+                return;
+            }
+            asking = true;
+            Post(() =>
+            {
+                asking = false;
+                RequestPermissions(permissions);
+            });
         }
 
         /// <summary>Whether the app may have the phone's location.</summary>

@@ -38,12 +38,13 @@ namespace Xamarin.Forms
             DependencyService.Register<IDeserializer, Deserializer>();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
 
-            // A page's alert is shown on the phone and answered with its button.
+            // A page's alert is shown on the phone and answered with its button, as a user's tap is:
+            // after the work the main thread is doing now.
             MessagingCenter.Unsubscribe<Page, AlertArguments>(alerts, Page.AlertSignalName);
             MessagingCenter.Subscribe<Page, AlertArguments>(alerts, Page.AlertSignalName, (page, alert) =>
             {
                 Console.WriteLine("alert: " + alert.Title + ": " + alert.Message + " [" + (alert.Accept ?? alert.Cancel) + "]");
-                alert.SetResult(alert.Accept != null);
+                Phone.Current.Post(() => alert.SetResult(alert.Accept != null));
             });
         }
 
