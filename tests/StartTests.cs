@@ -42,6 +42,11 @@ public class StartTests
         Assert.Contains("permission " + Manifest.Permission.AccessLocationExtraCommands + "? allowed", app.Out.ToString());
         Assert.DoesNotContain(Manifest.Permission.Internet, app.Out.ToString());
         Assert.DoesNotContain(Manifest.Permission.WakeLock, app.Out.ToString());
+
+        // None granted: Android keeps one request open at a time, so all are asked in that one.
+        using var fresh = new Launched();
+        Assert.Contains("permission " + Manifest.Permission.WakeLock + "? allowed", fresh.Out.ToString());
+        Assert.DoesNotContain("dropped", fresh.Out.ToString());
     }
 
     [Fact]

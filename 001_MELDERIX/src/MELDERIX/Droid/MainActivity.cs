@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
@@ -74,27 +75,33 @@ namespace MELDERIX.Droid
             base.OnStart();
 
             // Runs on every start, so a denied permission is asked again each time the screen
-            // returns. Each request is separate and uses code 0.
+            // returns. Android shows one request at a time and drops one made while another is
+            // open, so every permission not yet granted goes into a single request with code 0.
+            var missing = new List<String>();
             if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessCoarseLocation) != Android.Content.PM.Permission.Granted)
             {
-                ActivityCompat.RequestPermissions(this, new String[] { Android.Manifest.Permission.AccessCoarseLocation }, 0);
+                missing.Add(Android.Manifest.Permission.AccessCoarseLocation);
             }
             if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessFineLocation) != Android.Content.PM.Permission.Granted)
             {
-                ActivityCompat.RequestPermissions(this, new String[] { Android.Manifest.Permission.AccessFineLocation }, 0);
+                missing.Add(Android.Manifest.Permission.AccessFineLocation);
             }
             if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessLocationExtraCommands) != Android.Content.PM.Permission.Granted)
             {
-                ActivityCompat.RequestPermissions(this, new String[] { Android.Manifest.Permission.AccessLocationExtraCommands }, 0);
+                missing.Add(Android.Manifest.Permission.AccessLocationExtraCommands);
             }
             if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.Internet) != Android.Content.PM.Permission.Granted)
             {
-                ActivityCompat.RequestPermissions(this, new String[] { Android.Manifest.Permission.Internet }, 0);
+                missing.Add(Android.Manifest.Permission.Internet);
             }
 
             if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WakeLock) != Android.Content.PM.Permission.Granted)
             {
-                ActivityCompat.RequestPermissions(this, new String[] { Android.Manifest.Permission.WakeLock }, 0);
+                missing.Add(Android.Manifest.Permission.WakeLock);
+            }
+            if (missing.Count > 0)
+            {
+                ActivityCompat.RequestPermissions(this, missing.ToArray(), 0);
             }
         }
     }
