@@ -75,5 +75,12 @@ public class TrailsTests
         Assert.True(needed < shown.LastIndexOf("alert: Permission Denied: "));
         var map = Launched.Named<Map>(app.Page<TrailMap>(), "map");
         Assert.False(map.MyLocationEnabled || map.UiSettings.MyLocationButtonEnabled);
+
+        // Granted in the prompt that follows "Permission Needed": my location is on at once.
+        app.Phone.Allow();
+        app.Do(screen => screen.SelectTab("Home"));
+        app.Do(screen => screen.SelectTab("Trails"));
+
+        Assert.True(map.MyLocationEnabled && map.UiSettings.MyLocationButtonEnabled);
     }
 }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using System.Xml.Serialization;
 using Plugin.Permissions;
 using Xamarin.Essentials;
@@ -49,19 +50,24 @@ namespace MELDERIX
         /// </summary>
         private bool IsMapDrawn;
         /// <summary>
-        /// Written by CheckPermissions after an await, so a read right after calling it may still
-        /// see the value from an earlier check.
+        /// Written by CheckPermissions after an await, so it is read only once that check is
+        /// awaited.
         /// </summary>
         private bool IsLocationAllowed;
+        /// <summary>
+        /// The newest permission check; OnAppearing awaits it while it is still running instead of
+        /// starting a second one.
+        /// </summary>
+        private Task PermissionCheck;
 
 
         public TrailMap()
         {
             InitializeComponent();
 
-            // The check runs again in OnAppearing; starting it here lets the prompt begin before
-            // the page is first shown.
-            CheckPermissions();
+            // OnAppearing awaits this check, or a new one once it has ended; starting it here lets
+            // the prompt begin before the page is first shown.
+            PermissionCheck = CheckPermissions();
 
             pinPoker1 = new Pin();
             pinPoker2 = new Pin();
@@ -90,14 +96,16 @@ namespace MELDERIX
         /// Runs on every appearance: it refreshes the permission state, deep-link pin, poker-run
         /// data and banner, but draws the trail map only once.
         /// </summary>
-        protected override void OnAppearing()
+        protected override async void OnAppearing()
         {
             base.OnAppearing();
             
-            CheckPermissions();
+            if (PermissionCheck.IsCompleted)
+            {
+                PermissionCheck = CheckPermissions();
+            }
+            await PermissionCheck;
             
-            // IsLocationAllowed may still hold the earlier result here, because CheckPermissions
-            // is not awaited.
             if (IsLocationAllowed)
             {
                 // then set up the map
@@ -217,7 +225,7 @@ namespace MELDERIX
 
          async void SharePinClicked(Object sender, EventArgs e)
         {
-            CheckPermissions();
+            await CheckPermissions();
             if (IsLocationAllowed)
             {
                 try
@@ -412,10 +420,10 @@ namespace MELDERIX
         }
 
         /// <summary>
-        /// async void, so callers cannot await it; IsLocationAllowed is set only after the prompts
-        /// finish.
+        /// IsLocationAllowed is set only after the prompts finish, so callers await it before
+        /// reading the flag.
         /// </summary>
-        public async void CheckPermissions()
+        public async Task CheckPermissions()
         {
             try
             {
