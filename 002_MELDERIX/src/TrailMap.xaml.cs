@@ -258,12 +258,18 @@ namespace MELDERIX
                 }
                 catch (FeatureNotSupportedException fnsEx)
                 {
+                    var exceptionHandler = new Utility.AppCenterExceptionHandler(fnsEx);
+                    exceptionHandler.Save();
                 }
                 catch (PermissionException pEx)
                 {
+                    var exceptionHandler = new Utility.AppCenterExceptionHandler(pEx);
+                    exceptionHandler.Save();
                 }
                 catch (Exception ex)
                 {
+                    var exceptionHandler = new Utility.AppCenterExceptionHandler(ex);
+                    exceptionHandler.Save();
                 }
 
             }
