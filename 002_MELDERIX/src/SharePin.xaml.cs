@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
@@ -53,9 +54,9 @@ namespace MELDERIX
                 };
 
                 // The "lat" and "long" keys must match the ones App.InitSessionComplete reads when
-                // the link is opened.
-                buo.metadata.AddCustomMetadata("lat", position.Latitude.ToString());
-                buo.metadata.AddCustomMetadata("long", position.Longitude.ToString());
+                // the link is opened; TrailMap parses their values with the invariant culture.
+                buo.metadata.AddCustomMetadata("lat", position.Latitude.ToString(CultureInfo.InvariantCulture));
+                buo.metadata.AddCustomMetadata("long", position.Longitude.ToString(CultureInfo.InvariantCulture));
 
                 BranchLinkProperties lp = new BranchLinkProperties();
 

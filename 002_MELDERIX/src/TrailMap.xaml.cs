@@ -1,6 +1,7 @@
 using System;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -171,9 +172,9 @@ namespace MELDERIX
                 bool runIt = false;
                 try
                 {
-                    // Parsed with the current culture, so a decimal comma or point is read by the
+                    // Parsed with the invariant culture the link was written in, whatever the
                     // device locale.
-                    dlat = Convert.ToDouble(stringlat);
+                    dlat = Convert.ToDouble(stringlat, CultureInfo.InvariantCulture);
                 }
                 catch (FormatException)
                 {
@@ -187,7 +188,7 @@ namespace MELDERIX
 
                 try
                 {
-                    dlong = Convert.ToDouble(stringlong);
+                    dlong = Convert.ToDouble(stringlong, CultureInfo.InvariantCulture);
                 }
                 catch (FormatException)
                 {
@@ -247,9 +248,9 @@ namespace MELDERIX
                         objectToShare.imageUrl = "https://trailpark.example/mobileappicons/normerex.png";
 
                         // The receiving app reads these same "lat" and "long" keys, by way of the
-                        // app properties read in DeepLinkReceived.
-                        objectToShare.metadata.AddCustomMetadata("lat", location.Latitude.ToString());
-                        objectToShare.metadata.AddCustomMetadata("long", location.Longitude.ToString());
+                        // app properties read in DeepLinkReceived, with the invariant culture.
+                        objectToShare.metadata.AddCustomMetadata("lat", location.Latitude.ToString(CultureInfo.InvariantCulture));
+                        objectToShare.metadata.AddCustomMetadata("long", location.Longitude.ToString(CultureInfo.InvariantCulture));
 
                         var linkProperties = new BranchXamarinSDK.BranchLinkProperties();
 
