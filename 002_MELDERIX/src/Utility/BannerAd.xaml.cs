@@ -24,6 +24,12 @@ namespace MELDERIX.Utility
             }
         }
 
+        /// <summary>
+        /// Counts the loads that started a hide timer, so only the newest one's timer hides the
+        /// banner.
+        /// </summary>
+        private int _timedLoads;
+
         private string linkString = "";
 
         public BannerAd ()
@@ -85,13 +91,17 @@ namespace MELDERIX.Utility
 
                         if (_secondsToDisappear > 0)
                         {
+                            var timedLoad = ++_timedLoads;
                             Device.StartTimer(TimeSpan.FromSeconds(_secondsToDisappear), () =>
                             {
-                                this.IsVisible = false;
+                                // A later load restarted the delay, so its own timer hides it.
+                                if (timedLoad == _timedLoads)
+                                {
+                                    this.IsVisible = false;
+                                }
 
-                                // Returning true keeps the timer repeating; it keeps hiding the
-                                // banner on every interval.
-                                return true;
+                                // Returning false runs the timer once.
+                                return false;
                             });
                         }
 
