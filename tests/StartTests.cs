@@ -28,6 +28,9 @@ public class StartTests
         Assert.Same(app.Activity, CrossCurrentActivity.Current.Activity);
         Assert.Contains("App Center started: ios=YOUR_IOS_APP_SECRET;android=YOUR_ANDROID_APP_SECRET; Analytics, Crashes", app.Out.ToString());
         Assert.Contains("OneSignal started: YOUR_ONESIGNAL_APP_ID", app.Out.ToString());
+        // None granted: Android keeps one request open at a time, so all are asked in that one.
+        Assert.Contains("permission " + Manifest.Permission.WakeLock + "? allowed", app.Out.ToString());
+        Assert.DoesNotContain("dropped", app.Out.ToString());
     }
 
     [Fact]
@@ -42,11 +45,6 @@ public class StartTests
         Assert.Contains("permission " + Manifest.Permission.AccessLocationExtraCommands + "? allowed", app.Out.ToString());
         Assert.DoesNotContain(Manifest.Permission.Internet, app.Out.ToString());
         Assert.DoesNotContain(Manifest.Permission.WakeLock, app.Out.ToString());
-
-        // None granted: Android keeps one request open at a time, so all are asked in that one.
-        using var fresh = new Launched();
-        Assert.Contains("permission " + Manifest.Permission.WakeLock + "? allowed", fresh.Out.ToString());
-        Assert.DoesNotContain("dropped", fresh.Out.ToString());
     }
 
     [Fact]
