@@ -167,9 +167,8 @@ namespace MELDERIX
                 // add the pin
                 double dlat = 0.0;
                 double dlong = 0.0;
-                // Set to true when either coordinate fails to parse, which means "skip the pin",
-                // not "run it".
-                bool runIt = false;
+                // Set to true when either coordinate fails to parse; the pin is then skipped.
+                bool parseFailed = false;
                 try
                 {
                     // Parsed with the invariant culture the link was written in, whatever the
@@ -178,11 +177,11 @@ namespace MELDERIX
                 }
                 catch (FormatException)
                 {
-                    runIt = true;
+                    parseFailed = true;
                 }
-                catch (OverflowException e)
+                catch (OverflowException)
                 {
-                    runIt = true;
+                    parseFailed = true;
                 }
 
 
@@ -192,14 +191,14 @@ namespace MELDERIX
                 }
                 catch (FormatException)
                 {
-                    runIt = true;
+                    parseFailed = true;
                 }
-                catch (OverflowException e)
+                catch (OverflowException)
                 {
-                    runIt = true;
+                    parseFailed = true;
                 }
 
-                if (!runIt)
+                if (!parseFailed)
                 {
                     PinFindMe = new Pin
                     {
