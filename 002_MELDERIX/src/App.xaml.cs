@@ -96,11 +96,11 @@ namespace MELDERIX
             // depends on the add order in TabbedMaster.
             if (latstring != "" && longstring != "")
             {
-                var test = (TrailMap)(Application.Current.MainPage as TabbedPage).Children[4];
-                (Current.MainPage as TabbedPage).CurrentPage = test;
+                var trailMap = (TrailMap)(Application.Current.MainPage as TabbedPage).Children[4];
+                (Current.MainPage as TabbedPage).CurrentPage = trailMap;
                 // The message is sent with the TrailMap instance as sender, so subscribers must
                 // filter on that type to receive it.
-                Xamarin.Forms.MessagingCenter.Send(test, "DeepLinkReceived");
+                Xamarin.Forms.MessagingCenter.Send(trailMap, "DeepLinkReceived");
             }
         }
 
