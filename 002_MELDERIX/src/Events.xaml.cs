@@ -46,13 +46,13 @@ namespace MELDERIX
 
         async void GetAppEvents()
         {
-            IxroRelWebApi IxroRelWebApi = new IxroRelWebApi();
+            var ixrorelWebApi = new IxroRelWebApi();
             
 
             try
             {
                 AppEvents events = null;
-                events = await IxroRelWebApi.GetAppEvents();
+                events = await ixrorelWebApi.GetAppEvents();
 
                 // A successful reply with a null or empty list and an unsuccessful reply both end
                 // up in the same "no events" message.
