@@ -66,14 +66,14 @@ namespace MELDERIX.Utility
                     }
                     else
                     {
-                        string newstring = "http://www.trailpark.example/normerex/ads/" + myAds.Data.Advertiser + ".png";
+                        string adImageUrl = "http://www.trailpark.example/normerex/ads/" + myAds.Data.Advertiser + ".png";
 
                         // Android loads the URL itself; iOS downloads the image into a stream
                         // first.
                         if (Xamarin.Essentials.DeviceInfo.Platform == DevicePlatform.Android)
                         {
                             // Android need not pull in the resource
-                            this.Source = newstring;
+                            this.Source = adImageUrl;
                         }
 
                         if (Xamarin.Essentials.DeviceInfo.Platform == DevicePlatform.iOS)
@@ -82,7 +82,7 @@ namespace MELDERIX.Utility
                             {
                                 MaxResponseContentBufferSize = 256000
                             };
-                            var stream = await httpClient.GetStreamAsync(newstring);
+                            var stream = await httpClient.GetStreamAsync(adImageUrl);
                             this.Source = ImageSource.FromStream(() => stream);
                         }
 
