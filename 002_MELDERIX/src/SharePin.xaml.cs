@@ -47,8 +47,8 @@ namespace MELDERIX
                 {
                     canonicalIdentifier = "provinggroundslatlong" + position.Latitude.ToString() + position.Longitude.ToString(),
                     title = "Current Location",
-                    contentIndexMode = 0,
-                    localIndexMode = 0,
+                    contentIndexMode = ContentIndexMode.PUBLIC,
+                    localIndexMode = ContentIndexMode.PUBLIC,
                     contentDescription = "ProvingGrounds Dropped Pin",
                     imageUrl = "https://app.example/mobileappicons/provinggrounds.png",
                 };
